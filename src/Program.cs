@@ -1,0 +1,18 @@
+namespace ChromeExtensionCleaner
+{
+    internal static class Program
+    {
+        /// <summary>
+        ///  The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            // To customize application configuration such as set high DPI settings or default font,
+            // see https://aka.ms/applicationconfiguration.
+            ApplicationConfiguration.Initialize();
+            // Runs the message loop on this STA thread until Form1 closes.
+            Application.Run(new Form1());
+        }
+    }
+}
