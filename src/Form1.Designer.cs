@@ -69,6 +69,7 @@ namespace ChromeExtensionCleaner
             Controls.Add(button2);
             Controls.Add(extensionListBox);
             Controls.Add(button1);
+            Font = new Font("Segoe UI", 9F);
             Name = "Form1";
             Text = "Clean Chrome Extensions";
             ResizeEnd += Form1_ResizeEnd;
