@@ -125,6 +125,8 @@ namespace ChromeExtensionCleaner
 
             // Locale choice: nl files if any exist, otherwise en files, otherwise every
             // messages.json found.
+            // Paths are put into '\' first, so that the checks also hold where '/' separates folders.
+            recs = recs.Select(rec => rec.Replace(Path.DirectorySeparatorChar, '\\')).ToArray();
             var hasNL = recs.Any(rec => rec.ToLower().Contains(@"\nl\messages.json"));
             var hasEN = recs.Any(rec => rec.ToLower().Contains(@"\en\messages.json"));
 
