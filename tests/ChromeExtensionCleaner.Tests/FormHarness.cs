@@ -1,5 +1,4 @@
 using System.Reflection;
-using ChromeExtensionCleaner;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 

@@ -5,7 +5,7 @@ namespace ChromeExtensionCleaner.Tests
         [Fact]
         public void ListsEveryExtensionByIdAndName()
         {
-            AddExtension("aaaa", ("manifest.json", "{\"name\":\"Plain name\",\"version\":\"1.0\"}"));
+            AddExtension("aaaa", ("manifest.json", "{\"name\":\"Plain name\"}"));
             AddExtension("bbbb",
                 ("manifest.json", "{\"name\":\"__MSG_extName__\"}"),
                 ("_locales/en/messages.json", "{\"extName\":{\"message\":\"Engelse naam\"}}"),

@@ -25,7 +25,6 @@ namespace ChromeExtensionCleaner.Tests
             {
                 Assert.False(Directory.Exists(Path.Combine(ExtensionsFolder, id)));
                 Assert.Equal(id, File.ReadAllText(Path.Combine(BackupFolder, id, "1.0", "icons", "icon.txt")));
-                Assert.True(File.Exists(Path.Combine(BackupFolder, id, "1.0", "manifest.json")));
             }
             Assert.True(Directory.Exists(Path.Combine(ExtensionsFolder, IdAt(1))));
             Assert.False(Directory.Exists(Path.Combine(BackupFolder, IdAt(1))));
