@@ -307,12 +307,12 @@ namespace ChromeExtensionCleaner
                     }
 
                     var sourceFiles = Directory.GetFiles(plugin.Location);
-                    var sourceDirectories = Directory.GetDirectories(backupFolderPath);
+                    var sourceDirectories = Directory.GetDirectories(plugin.Location);
 
 
                     foreach (var f in sourceFiles)
                     {
-                        if (!File.Exists(Path.Combine(backupFolderPath, f)))
+                        if (!File.Exists(Path.Combine(backupFolderPath, Path.GetFileName(f))))
                         {
                             return false;
                         }
@@ -320,7 +320,7 @@ namespace ChromeExtensionCleaner
 
                     foreach (var f in sourceDirectories)
                     {
-                        if (!Directory.Exists(Path.Combine(backupFolderPath, f)))
+                        if (!Directory.Exists(Path.Combine(backupFolderPath, Path.GetFileName(f))))
                         {
                             return false;
                         }

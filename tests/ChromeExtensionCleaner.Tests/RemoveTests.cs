@@ -1,3 +1,5 @@
+using System.Diagnostics;
+
 namespace ChromeExtensionCleaner.Tests
 {
     public class RemoveTests : FormHarness
@@ -48,6 +50,28 @@ namespace ChromeExtensionCleaner.Tests
 
             Assert.Equal(3, Directory.GetDirectories(ExtensionsFolder).Length);
             Assert.False(Directory.Exists(Path.Combine(BackupFolder, IdAt(2))));
+
+            // An xcopy that only makes the backup folder: dddd holds only a file, the other only a
+            // subfolder, and neither is in its backup, so each is kept.
+            var kept = IdAt(2);
+            var bin = Path.Combine(BackupFolder, "..", "bin");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xcopy"),
+                "#!/bin/sh\nmkdir -p \"$(printf '%s' \"$1\" | tr '\\\\' / | sed 's/.*\" //; s/\"$//')\"\n");
+            Process.Start("chmod", "+x " + Path.Combine(bin, "xcopy")).WaitForExit();
+            Directory.CreateDirectory(Path.Combine(ExtensionsFolder, "dddd"));
+            File.WriteAllText(Path.Combine(ExtensionsFolder, "dddd", "manifest.json"), "{}");
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            Click("button1");
+            foreach (var id in new[] { "dddd", kept })
+            {
+                List.SetItemChecked(List.FindString(id), true);
+                Assert.Equal(1, Click("button2"));
+                Assert.True(Directory.Exists(Path.Combine(ExtensionsFolder, id)));
+                List.SetItemChecked(List.FindString(id), false);
+            }
+            Environment.SetEnvironmentVariable("PATH", path);
         }
     }
 }
