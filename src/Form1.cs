@@ -65,14 +65,14 @@ namespace ChromeExtensionCleaner
         {
             // Searches every subfolder and uses the first manifest found; a folder with no
             // manifest gets an empty name.
-            var recs = Directory.GetFiles(directory, "manifest.json", SearchOption.AllDirectories);
+            var manifestFiles = Directory.GetFiles(directory, "manifest.json", SearchOption.AllDirectories);
 
-            if (!recs.Any())
+            if (!manifestFiles.Any())
             {
                 return string.Empty;
             }
 
-            return  GetNameFromManifest(directory, recs[0]);
+            return  GetNameFromManifest(directory, manifestFiles[0]);
         }
 
         private string GetNameFromManifest(string rootPath, string fileName)
@@ -114,9 +114,9 @@ namespace ChromeExtensionCleaner
             // matching ignores case.
             string readKey = value.Substring(_messagePrefix.Length).ToLower().TrimEnd('_');
 
-            var recs = Directory.GetFiles(directory, "messages.json", SearchOption.AllDirectories);
+            var messageFiles = Directory.GetFiles(directory, "messages.json", SearchOption.AllDirectories);
 
-            if (recs.Count() == 0)
+            if (messageFiles.Count() == 0)
             {
                 // With no messages.json files, the raw "__MSG_..." text is shown as the name.
                 return value;
@@ -126,17 +126,17 @@ namespace ChromeExtensionCleaner
             // Locale choice: nl files if any exist, otherwise en files, otherwise every
             // messages.json found.
             // Paths are put into '\' first, so that the checks also hold where '/' separates folders.
-            recs = recs.Select(rec => rec.Replace(Path.DirectorySeparatorChar, '\\')).ToArray();
-            var hasNL = recs.Any(rec => rec.ToLower().Contains(@"\nl\messages.json"));
-            var hasEN = recs.Any(rec => rec.ToLower().Contains(@"\en\messages.json"));
+            messageFiles = messageFiles.Select(file => file.Replace(Path.DirectorySeparatorChar, '\\')).ToArray();
+            var hasNL = messageFiles.Any(file => file.ToLower().Contains(@"\nl\messages.json"));
+            var hasEN = messageFiles.Any(file => file.ToLower().Contains(@"\en\messages.json"));
 
 
 
-            var fileList = hasNL == false ? recs : recs.Where(rec => rec.ToLower().Contains(@"\nl\messages.json"));
+            var fileList = hasNL == false ? messageFiles : messageFiles.Where(file => file.ToLower().Contains(@"\nl\messages.json"));
 
             if (!hasNL && hasEN)
             {
-                fileList = recs.Where(rec => rec.ToLower().Contains(@"\en\messages.json"));
+                fileList = messageFiles.Where(file => file.ToLower().Contains(@"\en\messages.json"));
             }
 
             foreach (var file in fileList)
