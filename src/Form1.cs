@@ -202,10 +202,10 @@ namespace ChromeExtensionCleaner
             var index = 0;
 
             // index advances for every item, checked or not, so _plugins[index] stays the entry
-            // for selectedItem.
-            foreach (var selectedItem in extensionListBox.Items)
+            // for item.
+            foreach (var item in extensionListBox.Items)
             {
-                if (!extensionListBox.CheckedItems.Contains(selectedItem))
+                if (!extensionListBox.CheckedItems.Contains(item))
                 {
                     index++;
                     continue;
