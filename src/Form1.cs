@@ -232,14 +232,14 @@ namespace ChromeExtensionCleaner
         {
             // Backups go under the roaming AppData folder, in
             // ChromePluginBackupForCleaning\<extension id>.
-            var userProfile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            var appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
-            if (string.IsNullOrEmpty(userProfile))
+            if (string.IsNullOrEmpty(appDataFolder))
             {
                 return false;
             }
 
-            var backupFolderPath = Path.Combine(userProfile, @"ChromePluginBackupForCleaning");
+            var backupFolderPath = Path.Combine(appDataFolder, @"ChromePluginBackupForCleaning");
 
 
             // Created on first use; the method fails if the folder still does not exist after a
